@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ParticleEffects;
@@ -110,7 +109,7 @@ namespace CreepGame
             }
             if (this.lastTick == -1.0)
             {
-                lastTick = gameTime.TotalRealTime.TotalMilliseconds;
+                lastTick = gameTime.TotalGameTime.TotalMilliseconds;
             }
 
             // The index only advances when nothing is removed, so the element after a removed
@@ -123,14 +122,14 @@ namespace CreepGame
                 }else{
                     // A cloud crosses the board in cloud.time milliseconds, measured from
                     // time_created.
-                    clouds.ElementAt(cloudIndex).PositionX = (int)((float)(boardRec.Width) * ((gameTime.TotalRealTime.TotalMilliseconds - clouds.ElementAt(cloudIndex).time_created)/clouds.ElementAt(cloudIndex).time));
+                    clouds.ElementAt(cloudIndex).PositionX = (int)((float)(boardRec.Width) * ((gameTime.TotalGameTime.TotalMilliseconds - clouds.ElementAt(cloudIndex).time_created)/clouds.ElementAt(cloudIndex).time));
                     cloudIndex++;
                 }
             }
 
             // All movement and firing happens once per tick; frames in between only interpolate
             // progress.
-            if (lastTick + TICK < gameTime.TotalRealTime.TotalMilliseconds)
+            if (lastTick + TICK < gameTime.TotalGameTime.TotalMilliseconds)
             {
                 foreach (Creep stupidCreep in creeps)
                 {
@@ -139,7 +138,7 @@ namespace CreepGame
                 // Progress resets before kills are placed, so explosions appear at the cell centre
                 // and not partway to the next cell.
                 progress = 0.0f;
-                lastTick = gameTime.TotalRealTime.TotalMilliseconds;
+                lastTick = gameTime.TotalGameTime.TotalMilliseconds;
 
                 // Only one creep can be scored per tick, which relies on creeps moving in lockstep
                 // and entering one per tick.
@@ -237,7 +236,7 @@ namespace CreepGame
             }
             else
             {
-                progress = (float)((gameTime.TotalRealTime.TotalMilliseconds - lastTick) / TICK);
+                progress = (float)((gameTime.TotalGameTime.TotalMilliseconds - lastTick) / TICK);
                 // The firing flag clears halfway through the tick, which keeps the firing sprite
                 // visible for half a tick.
                 if (progress > 0.5)

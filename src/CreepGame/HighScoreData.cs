@@ -1,12 +1,11 @@
 using System;
 
 using System.IO;
-using Microsoft.Xna.Framework.Storage;
 
 namespace CreepGame
 {
     /// <summary>
-    /// Best level and score for each board size, kept in a single line of text in the title folder.
+    /// Best level and score for each board size, kept in a single line of text in the folder the game runs from.
     /// Index 0 is 15, 1 is 20 and 2 is 25.
     /// </summary>
     [Serializable]
@@ -29,7 +28,7 @@ namespace CreepGame
         public void SaveHighScores()
         {
             //Combines the original file location with the file name
-            string fullPath = Path.Combine(StorageContainer.TitleLocation, filename);
+            string fullPath = Path.Combine(AppContext.BaseDirectory, filename);
 
             //Clear the file so we can save fresh data
             File.Delete(fullPath);
@@ -45,7 +44,7 @@ namespace CreepGame
 
         public void LoadHighScores()
         {
-            string fullPath = Path.Combine(StorageContainer.TitleLocation, filename);
+            string fullPath = Path.Combine(AppContext.BaseDirectory, filename);
 
             if (File.Exists(fullPath))
             {

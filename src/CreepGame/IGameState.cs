@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 
 namespace CreepGame {
@@ -13,6 +12,12 @@ namespace CreepGame {
   public interface IGameState {
     IGameState Update( GameTime gameTime ); // process input
     void Draw( SpriteBatch spriteBatch, Viewport viewport );
+  }
+
+  public enum TileState {
+    Terrain,
+    Path,
+    Tower
   }
 
   /// <summary>
@@ -36,15 +41,15 @@ namespace CreepGame {
       // The -1 sentinel starts the timer on the first Update rather than at construction, so time
       // before the state runs is not counted.
       if( startTime == -1 )
-        startTime = gameTime.TotalRealTime.TotalSeconds;
-      if( gameTime.TotalRealTime.TotalSeconds - startTime >= splashTime )
+        startTime = gameTime.TotalGameTime.TotalSeconds;
+      if( gameTime.TotalGameTime.TotalSeconds - startTime >= splashTime )
         DoneWithSplash = true;
 
       if( CreepGame.gotDiscreteLeftClick() || CreepGame.gotDiscreteRightClick() ) {
         DoneWithSplash = true;        
       }
       // This holds elapsed seconds; Draw subtracts it from splashTime for the countdown.
-      timeLeft = gameTime.TotalRealTime.TotalSeconds - startTime;
+      timeLeft = gameTime.TotalGameTime.TotalSeconds - startTime;
       return this;
     }
 

@@ -22,7 +22,7 @@ namespace CreepGame
             {
                 for (int c = 0; c < board.dimension; ++c)
                 {
-                    if (board.GetState(r, c) == TileState.Empty)
+                    if (board.GetState(r, c) == TileState.Terrain)
                     {
                         grid[r, c] = 0;
 

@@ -31,7 +31,7 @@ namespace ParticleEffects {
       minRotationSpeed = -MathHelper.PiOver4;
       maxRotationSpeed = MathHelper.PiOver4;
 
-      spriteBlendMode = SpriteBlendMode.AlphaBlend;
+      spriteBlendMode = BlendState.AlphaBlend;
     }
   }
 }
