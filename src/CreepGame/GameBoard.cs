@@ -259,9 +259,7 @@ namespace CreepGame
                 // gaps; with integer tileSize the compared values are equal, so the width stays
                 // tileSize.
                 offsetX = (fieldPane.Left + (Path[i].c + 1) * tileSize) - (x + tileSize) > 0 ? tileSize + 1 : tileSize;
-                // This height test uses fieldPane.Left instead of Top, so it is not measured in
-                // the same frame as y.
-                offsetY = (fieldPane.Left + (Path[i].r + 1) * tileSize) - (y + tileSize) > 0 ? tileSize + 1 : tileSize;
+                offsetY = (fieldPane.Top + (Path[i].r + 1) * tileSize) - (y + tileSize) > 0 ? tileSize + 1 : tileSize;
                 sprites.Draw(texture, new Rectangle(x, y, offsetX, offsetY), Color.White);
             }
             sprites.End();
