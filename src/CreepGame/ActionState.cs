@@ -139,6 +139,11 @@ namespace CreepGame
                 // and not partway to the next cell.
                 progress = 0.0f;
                 lastTick = gameTime.TotalGameTime.TotalMilliseconds;
+                // About one tick in ten sends a cloud across the board in three to six seconds.
+                if (rng.Next(10) == 0)
+                {
+                    clouds.Add(new Cloud(0, rng.Next(boardRec.Top, boardRec.Bottom), rng.Next(3000, 6000), lastTick));
+                }
 
                 // Only one creep can be scored per tick, which relies on creeps moving in lockstep
                 // and entering one per tick.
