@@ -5,7 +5,7 @@ using System.IO;
 namespace CreepGame
 {
     /// <summary>
-    /// Best level and score for each board size, kept in a single line of text in the folder the game runs from.
+    /// Best level and score for each board size, kept in a single line of text beside the game.
     /// Index 0 is 15, 1 is 20 and 2 is 25.
     /// </summary>
     [Serializable]
