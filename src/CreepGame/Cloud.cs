@@ -22,7 +22,7 @@ namespace CreepGame {
     }
 
     public override int GetHashCode() {
-      return base.GetHashCode();
+      return PositionX ^ PositionY;
     }
   }
 }

@@ -31,7 +31,7 @@ namespace CreepGame {
     }
 
     public override int GetHashCode() {
-      return base.GetHashCode();
+      return Position;
     }
   }
 }

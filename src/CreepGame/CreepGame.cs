@@ -369,9 +369,7 @@ namespace CreepGame
                     return;
                 }
 
-                // The left edge is offset by the unscaled glyph width while the step and the size
-                // use the scaled width, so the two agree only at scale 1.
-                Rectangle texBounds = new Rectangle((int)(newLeft - tex.Width), anchor.Y, (int)(tex.Width*scale), (int)(tex.Height*scale));
+                Rectangle texBounds = new Rectangle((int)(newLeft - tex.Width*scale), anchor.Y, (int)(tex.Width*scale), (int)(tex.Height*scale));
                 sprites.Draw(tex, texBounds, col);
                 newLeft -= tex.Width*scale;
             }

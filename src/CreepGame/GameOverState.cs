@@ -54,9 +54,8 @@ namespace CreepGame
                 CreepGame.stopSong();
                 return new MenuState();
             }
-            // This checks whether the button is held down and not for a discrete click, so a press
-            // that is still held on entry triggers it at once.
-            if (button.Contains(new Point(mouse.X, mouse.Y)) && (mouse.LeftButton == ButtonState.Pressed))
+            // A discrete click, so a press that is still held on entry does not trigger it.
+            if (button.Contains(new Point(mouse.X, mouse.Y)) && CreepGame.gotDiscreteLeftClick())
             {
                 CreepGame.playVoiceover(CreepGame.tower_offense);
                 CreepGame.stopSong();
