@@ -121,13 +121,13 @@ namespace CreepGame
             winDimY = 900;
             panelSizeY = 100; //top panel
 
+            winStandRef = 800; //reference board height
+
             // The board fills everything right of the left panel and below the top panel: with a
             // 1000x900 window and 200/100 panels that is a rectangle at (200,100) sized 800x800.
             boardrec = new Rectangle(panelSizeX, panelSizeY, winDimX - panelSizeX, winDimY - panelSizeY);
 
-            // winStandRef is never assigned here, so it still holds 0 and this division yields
-            // positive infinity (800 / 0); any board code that reads boardScale inherits that
-            // value.
+            // The 800-pixel board matches winStandRef, so boardScale is 1.
             boardScale = (float)boardrec.Height / (float)winStandRef;
 
             graphics.PreferredBackBufferWidth = winDimX;

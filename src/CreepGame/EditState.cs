@@ -83,9 +83,9 @@ namespace CreepGame
 
         /// <summary>
         /// A path is valid when every cell that is not on row 0 or the last row has exactly two
-        /// orthogonal neighbours in the path, and exactly one path cell lies on each of those edge
-        /// rows. Failing cells are collected in invalidCells so Draw can mark them orange. An empty
-        /// path fails both edge checks.
+        /// orthogonal neighbours in the path, and exactly one path cell, with exactly one
+        /// neighbour, lies on each of those edge rows. Failing cells are collected in invalidCells
+        /// so Draw can mark them orange. An empty path fails both edge checks.
         /// </summary>
         private bool isValidPath()
         {
@@ -111,10 +111,10 @@ namespace CreepGame
                     }
                 }
 
-                // Edge-row cells are not checked here because their neighbour count is left to the
-                // single-cell checks below.
-                if ((selectedPath.ElementAt(i).r != 0) &&
-                    (selectedPath.ElementAt(i).r != board.dimension - 1) && (neighbor != 2))
+                // Edge-row cells end the path, so they need one neighbour instead of two.
+                if (((selectedPath.ElementAt(i).r != 0) &&
+                    (selectedPath.ElementAt(i).r != board.dimension - 1) && (neighbor != 2)) ||
+                    (((selectedPath.ElementAt(i).r == 0) || (selectedPath.ElementAt(i).r == board.dimension - 1)) && (neighbor != 1)))
                 {
                     invalidCells.Add(selectedPath.ElementAt(i));
                     validPath = false;
@@ -205,8 +205,8 @@ namespace CreepGame
                 }
             }
 
-            // Adds the cell at 0th index to the end (the last path cell)
-            newPath.Add(selectedPath.ElementAt(0));
+            // Adds the cell on the last row to the end (the last path cell)
+            newPath.Add(selectedPath.Find(cell => cell.r == board.dimension - 1));
 
             // replaces the selectedPath with the sorted list
             selectedPath = newPath;

@@ -72,9 +72,9 @@ namespace CreepGame
                     // never steps backwards off the board.
                     Cell prevTile = new Cell(-1, i);
                     Cell nextTile = getNextPathTile(curTile, prevTile);
-                    // Stops at the first tile with no unvisited neighbour; only the tile just left
-                    // is excluded, so a loop of Path tiles would never end.
-                    while (nextTile != null) {
+                    // Stops at the first tile with no next neighbour, or at one already walked, so
+                    // a loop of Path tiles ends the walk.
+                    while (nextTile != null && !Path.Exists(nextTile.equals)) {
                         Path.Add(nextTile);
                         prevTile = curTile.clone();
                         curTile = nextTile.clone();
@@ -96,26 +96,26 @@ namespace CreepGame
             Cell c = new Cell();
             c.r = curTile.r + 1;
             c.c = curTile.c;
-            if (c.r < dimension && tiles[c.r, c.c].Equals(TileState.Path) && !c.Equals(prevTile)) {
+            if (c.r < dimension && tiles[c.r, c.c].Equals(TileState.Path) && !c.equals(prevTile)) {
                 return c;
             }
 
             c.c = curTile.c - 1;
             c.r = curTile.r;
-            if (c.c >= 0 && tiles[c.r, c.c].Equals(TileState.Path) && !c.Equals(prevTile)) {
+            if (c.c >= 0 && tiles[c.r, c.c].Equals(TileState.Path) && !c.equals(prevTile)) {
                 return c;
             }
 
             c.c = curTile.c + 1;
             c.r = curTile.r;
-            if (c.c < dimension && tiles[c.r, c.c].Equals(TileState.Path) && !c.Equals(prevTile)) {
+            if (c.c < dimension && tiles[c.r, c.c].Equals(TileState.Path) && !c.equals(prevTile)) {
                 return c;
             }
 
             c.c = curTile.c;
             c.r = curTile.r - 1;
             // Uses r > 0, so row 0 is never reached by stepping up.
-            if (c.r > 0 && tiles[c.r, c.c].Equals(TileState.Path) && !c.Equals(prevTile)) {
+            if (c.r > 0 && tiles[c.r, c.c].Equals(TileState.Path) && !c.equals(prevTile)) {
                 return c;
             }
             return null;

@@ -54,13 +54,13 @@ namespace CreepGame
                 {
                     string line = textReader.ReadLine();
                     // Any other field count falls back to default values. A non-numeric or
-                    // out-of-range field makes short.Parse throw, and the reader is still closed.
+                    // out-of-range field makes int.Parse throw, and the reader is still closed.
                     String[] values = line == null ? new String[0] : line.Split(' ');
                     if(values.Length == 7)
                     {
-                        this.HighScores[0] = new HighScore() { Dimension = 15, Level = short.Parse(values[0]), Score = short.Parse(values[1]) };
-                        this.HighScores[1] = new HighScore() { Dimension = 20, Level = short.Parse(values[2]), Score = short.Parse(values[3]) };
-                        this.HighScores[2] = new HighScore() { Dimension = 25, Level = short.Parse(values[4]), Score = short.Parse(values[5]) };
+                        this.HighScores[0] = new HighScore() { Dimension = 15, Level = int.Parse(values[0]), Score = int.Parse(values[1]) };
+                        this.HighScores[1] = new HighScore() { Dimension = 20, Level = int.Parse(values[2]), Score = int.Parse(values[3]) };
+                        this.HighScores[2] = new HighScore() { Dimension = 25, Level = int.Parse(values[4]), Score = int.Parse(values[5]) };
                         }
                     else
                     {

@@ -41,6 +41,7 @@ namespace CreepGame.Tests {
     public void GameStartsAtTheMainMenuWithItsContentLoaded() {
       Assert.IsType<MenuState>( Drive.Field<IGameState>( game, "currentState" ) );
       Assert.Equal( new Rectangle( 0, 0, 1000, 900 ), CreepGame.viewportRec );
+      Assert.Equal( 1f, CreepGame.boardScale );
       Assert.All( CreepGame.letters, Assert.NotNull );
       Assert.NotNull( CreepGame.beginEdit[ 4 ] );
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using ParticleEffects;
@@ -58,6 +59,23 @@ namespace CreepGame.Tests {
       Assert.Throws<SystemException>( () => board.SetState( TileState.Tower, -1, 3 ) );
     }
 
+    static bool Walk( GameBoard board ) {
+      Task<bool> walk = Task.Run( board.VerifyPath );
+      Assert.True( walk.Wait( 5000 ), "the path walk never ended" );
+      return walk.Result;
+    }
+
+    [Fact]
+    public void BoardPathWalkReachesTheLastRowAndEndsAtALoop() {
+      GameBoard bent = new GameBoard( 15 );
+      bent.Path = Enumerable.Range( 0, 8 ).Select( r => new Cell( r, 3 ) ).Append( new Cell( 7, 4 ) )
+        .Concat( Enumerable.Range( 7, 8 ).Select( r => new Cell( r, 5 ) ) ).ToList();
+      Assert.True( Walk( bent ) );
+      GameBoard square = new GameBoard( 15 );
+      square.Path = new List<Cell> { new Cell( 0, 3 ), new Cell( 1, 3 ), new Cell( 2, 3 ), new Cell( 2, 4 ), new Cell( 1, 4 ) };
+      Assert.False( Walk( square ) );
+    }
+
     [Fact]
     public void HighScoresStartAtDefaultsAndKeepOnlyAHigherScoreForTheSameSize() {
       var defaults = new[] { (15, 3, 50), (20, 3, 100), (25, 3, 150) };
@@ -66,6 +84,8 @@ namespace CreepGame.Tests {
       Assert.Equal( defaults, scores.HighScores.Select( h => (h.Dimension, h.Level, h.Score) ) );
       File.WriteAllText( Drive.ScoreFile, "9 900 9 900\n" );
       Assert.Equal( defaults, new HighScoreData().HighScores.Select( h => (h.Dimension, h.Level, h.Score) ) );
+      File.WriteAllText( Drive.ScoreFile, "9 40000 3 100 3 150 \n" );
+      Assert.Equal( 40000, new HighScoreData().HighScores[ 0 ].Score );
 
       scores.SaveHighScore( new HighScore { Dimension = 15, Level = 8, Score = 40 } );
       scores.SaveHighScore( new HighScore { Dimension = 25, Level = 2, Score = 151 } );
@@ -84,9 +104,19 @@ namespace CreepGame.Tests {
     [Fact]
     public void EditorPathNeedsOneCellOnEachEdgeRowAndTwoNeighboursBetween() {
       IEnumerable<(int, int)> column = Enumerable.Range( 0, 15 ).Select( r => (r, 7) );
-      Assert.Equal( new[] { (0, 7), (0, 6) }, Refused( column.Append( (0, 6) ) ) );
+      Assert.Equal( new[] { (0, 7), (0, 7), (0, 6) }, Refused( column.Append( (0, 6) ) ) );
       Assert.Equal( new[] { (13, 7) }, Refused( column.Take( 14 ) ) );
       Assert.Equal( new[] { (5, 7), (5, 8) }, Refused( column.Append( (5, 8) ) ) );
+      Assert.Equal( new[] { (0, 3), (14, 3) }, Refused( new[] { (0, 3), (14, 3) } ) );
+    }
+
+    [Fact]
+    public void EditorEndsTheSortedPathOnItsLastRowCell() {
+      // A closed square apart from the column passes the neighbour checks.
+      GameBoard board = JobTests.Column();
+      board.Path = new List<Cell> { new Cell( 5, 2 ), new Cell( 5, 3 ), new Cell( 6, 2 ), new Cell( 6, 3 ) }.Concat( board.Path ).ToList();
+      Assert.IsType<ActionState>( Drive.Press( new EditState( board, new List<Tower>(), 30, 0, 1 ), Keys.Enter ) );
+      Assert.Equal( (14, 7), (board.Path.Last().r, board.Path.Last().c) );
     }
 
     class WatchedExplosion : ExplosionParticleSystem {
