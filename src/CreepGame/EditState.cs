@@ -112,9 +112,8 @@ namespace CreepGame
                 }
 
                 // Edge-row cells end the path, so they need one neighbour instead of two.
-                if (((selectedPath.ElementAt(i).r != 0) &&
-                    (selectedPath.ElementAt(i).r != board.dimension - 1) && (neighbor != 2)) ||
-                    (((selectedPath.ElementAt(i).r == 0) || (selectedPath.ElementAt(i).r == board.dimension - 1)) && (neighbor != 1)))
+                bool edgeRow = (selectedPath.ElementAt(i).r == 0) || (selectedPath.ElementAt(i).r == board.dimension - 1);
+                if (neighbor != (edgeRow ? 1 : 2))
                 {
                     invalidCells.Add(selectedPath.ElementAt(i));
                     validPath = false;
