@@ -24,6 +24,14 @@ namespace CreepGame.Tests {
       return board;
     }
 
+    /// <summary>
+    /// Down column 3 to row 7, across, and down column 5.
+    /// </summary>
+    public static List<Cell> Bent() {
+      return Enumerable.Range( 0, 8 ).Select( r => new Cell( r, 3 ) ).Append( new Cell( 7, 4 ) )
+        .Concat( Enumerable.Range( 7, 8 ).Select( r => new Cell( r, 5 ) ) ).ToList();
+    }
+
     static Point At( Cell cell ) {
       return new Point( 200 + cell.c * 53 + 26, 100 + cell.r * 53 + 26 );
     }
@@ -102,9 +110,8 @@ namespace CreepGame.Tests {
       Drive.Click( edit, 100, 630 );
       Assert.Empty( Drive.Field<List<Cell>>( edit, "selectedPath" ) );
 
-      // Down column 3 to row 7, across, and down column 5, painted from the far end.
-      List<Cell> bent = Enumerable.Range( 0, 8 ).Select( r => new Cell( r, 3 ) ).Append( new Cell( 7, 4 ) )
-        .Concat( Enumerable.Range( 7, 8 ).Select( r => new Cell( r, 5 ) ) ).ToList();
+      // Painted from the far end.
+      List<Cell> bent = Bent();
       foreach( Cell cell in Enumerable.Reverse( bent ) )
         Paint( edit, cell );
       Drive.Frame( edit, At( bent[ 8 ] ).X, At( bent[ 8 ] ).Y );

@@ -68,8 +68,7 @@ namespace CreepGame.Tests {
     [Fact]
     public void BoardPathWalkReachesTheLastRowAndEndsAtALoop() {
       GameBoard bent = new GameBoard( 15 );
-      bent.Path = Enumerable.Range( 0, 8 ).Select( r => new Cell( r, 3 ) ).Append( new Cell( 7, 4 ) )
-        .Concat( Enumerable.Range( 7, 8 ).Select( r => new Cell( r, 5 ) ) ).ToList();
+      bent.Path = JobTests.Bent();
       Assert.True( Walk( bent ) );
       GameBoard square = new GameBoard( 15 );
       square.Path = new List<Cell> { new Cell( 0, 3 ), new Cell( 1, 3 ), new Cell( 2, 3 ), new Cell( 2, 4 ), new Cell( 1, 4 ) };
