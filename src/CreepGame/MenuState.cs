@@ -34,7 +34,6 @@ namespace CreepGame
         {
             // Spreads four buttons of equal width with five equal gaps across the window width.
             space = (CreepGame.winDimX - (4 * CreepGame.menu[0].Width)) / 5;
-            Rectangle viewportRec = CreepGame.viewportRec;
             boxes = new Rectangle[] { new Rectangle(space, CreepGame.winDimY - (boxHeight), bWidth, bHeight),
                                       new Rectangle(2 * space + bWidth, CreepGame.winDimY - (boxHeight), bWidth, bHeight),
                                       new Rectangle(3 * space + (2 * bWidth), CreepGame.winDimY - (boxHeight), bWidth, bHeight),
@@ -194,8 +193,8 @@ namespace CreepGame
 
                     CreepGame.playVoiceover(CreepGame.beginEdit[0]);
 
-                    int numCreeps = 20;
-                    return new HelpSplashState(numCreeps, board, towers);
+                    int splashTime = 20;
+                    return new HelpSplashState(splashTime, board, towers);
                 }
             }
         }
