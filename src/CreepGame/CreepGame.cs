@@ -256,7 +256,7 @@ namespace CreepGame
             Viewport v = GraphicsDevice.Viewport;
             // Captures the viewport once at startup; the window cannot be resized, so this
             // rectangle stays valid for the life of the game.
-            viewportRec = new Rectangle(v.X, GraphicsDevice.Viewport.Y, GraphicsDevice.Viewport.Width,GraphicsDevice.Viewport.Height);
+            viewportRec = new Rectangle(v.X, v.Y, v.Width, v.Height);
 
             currentState = new MenuState();
 

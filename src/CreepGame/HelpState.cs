@@ -71,7 +71,7 @@ namespace CreepGame
                 // can come from a different snapshot than the one used in Update.
                 MouseState ms = Mouse.GetState();
                 pos.X = ms.X + (CreepGame.pointer.Width / 2f);
-                pos.Y = Mouse.GetState().Y + (CreepGame.pointer.Height / 2f);
+                pos.Y = ms.Y + (CreepGame.pointer.Height / 2f);
 
                 smoke.AddParticles(pos);
                 timeTillPuff = puffTimer;
