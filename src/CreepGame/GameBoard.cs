@@ -133,9 +133,6 @@ namespace CreepGame
             //draw the path
             Texture2D texture;
 
-            // Seeded with the tower count, so the sequence stays the same between frames until a
-            // tower is added or removed.
-            Random rand = new Random(towers.Count);
             //drawing field background
             sprites.Draw(CreepGame.field, CreepGame.boardrec, Color.White);
 
