@@ -122,7 +122,7 @@ namespace CreepGame
                 }else{
                     // A cloud crosses the board in cloud.time milliseconds, measured from
                     // time_created.
-                    clouds.ElementAt(cloudIndex).PositionX = (int)((float)(boardRec.Width) * ((gameTime.TotalGameTime.TotalMilliseconds - clouds.ElementAt(cloudIndex).time_created)/clouds.ElementAt(cloudIndex).time));
+                    clouds.ElementAt(cloudIndex).PositionX = (int)(boardRec.Width * ((gameTime.TotalGameTime.TotalMilliseconds - clouds.ElementAt(cloudIndex).time_created)/clouds.ElementAt(cloudIndex).time));
                     cloudIndex++;
                 }
             }

@@ -461,11 +461,11 @@ namespace CreepGame
             {
                 if (CreepGame.gotAnyLeftClick())
                 {
-                    spriteBatch.Draw(CreepGame.hammer, new Rectangle(xRes - (int)(CreepGame.hammer.Width / 2), yRes, CreepGame.hammer.Width, CreepGame.hammer.Height), Color.White);
+                    spriteBatch.Draw(CreepGame.hammer, new Rectangle(xRes - CreepGame.hammer.Width / 2, yRes, CreepGame.hammer.Width, CreepGame.hammer.Height), Color.White);
                 }
                 else if (CreepGame.gotAnyRightClick())
                 {
-                    spriteBatch.Draw(CreepGame.sun_ptr, new Rectangle(xRes - (int)(CreepGame.sun_ptr.Width / 2), yRes - (int)(CreepGame.sun_ptr.Height / 2), CreepGame.sun_ptr.Width, CreepGame.sun_ptr.Height), Color.White);
+                    spriteBatch.Draw(CreepGame.sun_ptr, new Rectangle(xRes - CreepGame.sun_ptr.Width / 2, yRes - CreepGame.sun_ptr.Height / 2, CreepGame.sun_ptr.Width, CreepGame.sun_ptr.Height), Color.White);
                 }
                 else
                 {
