@@ -63,7 +63,7 @@ namespace CreepGame
             this.totalScore = totalScore;
             this.currentLevel = currentLevel;
 
-            // -1 means the wave has not started; the first Update sets it to the current real
+            // -1 means the wave has not started; the first Update sets it to the current game
             // time.
             this.lastTick = -1.0;
 
@@ -354,7 +354,7 @@ namespace CreepGame
             {
                 spriteBatch.Draw(CreepGame.editPanel[2], buttons[2], Color.White);
             }
-            // -1 is passed as the final argument of drawLevelStatus.
+            // A timeleft of -1 hides the timer during the wave.
             CreepGame.drawLevelStatus(spriteBatch, mult, numCreeps, currentLevel, totalScore, -1);
 
             //pointer
