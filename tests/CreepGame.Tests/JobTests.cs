@@ -41,7 +41,7 @@ namespace CreepGame.Tests {
         Drive.Frame( edit, At( cell ).X, At( cell ).Y, left: !erase, right: erase );
     }
 
-    static IEnumerable<(int, int)> Cells( IEnumerable<Cell> cells ) {
+    public static IEnumerable<(int, int)> Cells( IEnumerable<Cell> cells ) {
       return cells.Select( c => (c.r, c.c) );
     }
 

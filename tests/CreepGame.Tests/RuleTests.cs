@@ -97,7 +97,7 @@ namespace CreepGame.Tests {
       board.Path = path.Select( p => new Cell( p.r, p.c ) ).ToList();
       EditState edit = new EditState( board, new List<Tower>(), 30, 0, 1 );
       Assert.Same( edit, Drive.Press( edit, Keys.Enter ) );
-      return Drive.Field<List<Cell>>( edit, "invalidCells" ).Select( c => (c.r, c.c) );
+      return JobTests.Cells( Drive.Field<List<Cell>>( edit, "invalidCells" ) );
     }
 
     [Fact]
